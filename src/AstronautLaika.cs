@@ -1,0 +1,19 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Start and Update are empty, so this component does nothing yet.
+/// </summary>
+public class AstronautLaika : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+}
