@@ -3,8 +3,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using GameUtility;
-using DarkTonic.MasterAudio;
 
 public class Astronaut : MonoBehaviour
 {

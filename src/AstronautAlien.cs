@@ -74,7 +74,7 @@ public class AstronautAlien : Astronaut {
 			return;
 
 		// Landing state starts 0.246 seconds before reaching a platform.
-		if (timeToPlatform <= 0.246f && goesToPlatform != Platforms.PositionType.None) {
+		if (timeToPlatform <= 0.246f && goesToPlatform != PlatformPosition.CENTER) {
 			animator.SetInteger ("State", 1);
 		}
 	}
@@ -121,7 +121,7 @@ public class AstronautAlien : Astronaut {
 		// Its speed curve applies only to paths ending at a platform.
 		if (GetComponent<CurveSpeedMove> () != null) { //jeśli mamy kartę z taką zmiana:  nie umiem sensownie ogarnąć tej speed curve w trybie relative
 			rotationEnd = GetComponent<CurveSpeedMove>().AllRotateEnd;
-			if (goesToPlatform != Platforms.PositionType.None)
+			if (goesToPlatform != PlatformPosition.CENTER)
 				speedCurve = GetComponent<CurveSpeedMove> ().SpeedCurve;
 			else
 				speedCurve = pathS.SpeedCurve;

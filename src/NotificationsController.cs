@@ -20,6 +20,13 @@ public class NotificationsController : MonoBehaviour {
 
 	}
 
+	void OnApplicationPause (bool paused) {
+		if (paused)
+			SendAllNotifications ();
+		else
+			RemoveNotifications ();
+	}
+
 	public string GetRandomNotificationText () {
 		int i = Random.Range (0, notificationTexts.Length);
 		return notificationTexts [i];
