@@ -88,22 +88,26 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// A lost astronaut freezes the run under the revive offer; a second loss before that is ignored.
+    /// A lost astronaut stops the run under the revive offer: no more spawns, and the stage is cleared
+    /// (a VIP on it included, as its delivery would).
     /// </summary>
     public void AstronautLost()
     {
         if (!isGameStarted)
             return;
         isGameStarted = false;
-        Time.timeScale = 0f;
+        AstronautsManager.instance.DestroyAllAstronats();
+        if (GameplayManager.instance.isVipEnabled)
+        {
+            GameplayManager.instance.HideVipEffect();
+            uiGameplay.ResetVIP();
+        }
         UIController.instance.ShowCanvas("UIRevive");
     }
 
     public void Revive()
     {
         UIController.instance.HideCanvas("UIRevive");
-        AstronautsManager.instance.DestroyAllAstronats();
-        Time.timeScale = GameplayManager.instance.GameTimeScale;
         isGameStarted = true;
     }
 

@@ -259,7 +259,7 @@ public static class Scenes
             }
             Route(Pathway(parent, right), right, type, UL, DC, UR);
         }
-        Route(Pathway(parent, true), true, type, DL, UC, DR);
+        if (type != "alien" && type != "tuft") Route(Pathway(parent, true), true, type, DL, UC, DR);
     }
 
     static void Route(PathWay way, bool right, string type, params PlatformPosition[] stops)

@@ -192,7 +192,7 @@ namespace UnityEngine
             for (System.Type t = type; t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || typeof(System.Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsDefined(typeof(System.NonSerializedAttribute), false) || f.IsInitOnly || typeof(System.Delegate).IsAssignableFrom(f.FieldType)) continue;
                     bool engineOwn = t.Assembly == typeof(Engine).Assembly;
                     if (engineOwn || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) list.Add(f);
                 }
