@@ -342,6 +342,7 @@ public static class Scenes
             object value = f.FieldType == typeof(Sprite) ? new Sprite { name = f.Name }
                 : f.FieldType == typeof(GameObject[]) ? new[] { Ui("Panel", canvas.transform), Ui("Preview", canvas.transform) }
                 : f.FieldType == typeof(GameObject) ? Ui(f.Name, canvas.transform)
+                : f.FieldType == typeof(Animator) ? Ui(f.Name, canvas.transform, typeof(Image), f.FieldType).GetComponent(f.FieldType)
                 : typeof(Component).IsAssignableFrom(f.FieldType) ? Ui(f.Name, canvas.transform, f.FieldType).GetComponent(f.FieldType) : null;
             if (value is BlinkButton blink) blink.glow = Ui("Glow", blink.transform);
             if (method != null) Wire(value as GameObject ?? ((Component)value).gameObject, ui, method);
