@@ -353,7 +353,12 @@ public static class Scenes
             .Where(m => m.Name.StartsWith("Button") && m.GetParameters().Length == 0 && !m.Name.StartsWith("ButtonDebug") && !wired.Contains(m.Name)).ToList())
             Wire(Ui(m.Name, canvas.transform), ui, m.Name);
         foreach (Text text in canvas.GetComponentsInChildren<Text>(true).Where(t => t.text == "")) text.text = "0";
-        if (ui is UIGameOver over) Ui("GiftIcon", over.bonusGift.transform, typeof(Image)).AddComponent<GiftIcon>().button = over.bonusGift.GetComponent<Button>();
+        if (ui is UIGameOver over)
+        {
+            GiftIcon icon = Ui("GiftIcon", over.bonusGift.transform, typeof(Image)).AddComponent<GiftIcon>();
+            icon.button = over.bonusGift.GetComponent<Button>();
+            icon.icon = icon.GetComponent<Image>();
+        }
         if (ui is UIGiftReward reward)
         {
             GiftGemMovement gem = Ui("Gem", canvas.transform, typeof(Image), typeof(GiftGemMovement)).GetComponent<GiftGemMovement>();

@@ -34,7 +34,13 @@ namespace UnityEngine
         /// <summary>Drops every object and queue and starts the clock and the prefs (kept in dataPath) anew.</summary>
         public static void Reset(string dataPath)
         {
-            foreach (GameObject go in objects.ToList()) go.destroyed = true;
+            // The previous game quits: its scripts are disabled and everything it had is destroyed.
+            foreach (MonoBehaviour mb in Behaviours().ToList()) Deactivate(mb);
+            foreach (GameObject go in objects.ToList())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear(); invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); scenes.Clear();
             resources.Clear(); contacts.Clear(); Told.Clear(); Errors.Clear();
             pending = null; sceneToLoad = null; loading = null; QuitRequested = false;
