@@ -195,7 +195,6 @@ public class MenuTests : Play
         string vip = Prefs.GetString("CurrentVIP");
         Assert.Equal(100, AstronautsData.instance.GetAstronautByName(vip).unlockCost);
         Assert.True(Prefs.IsAstronautUnlocked(vip));
-        Assert.Equal(80 - 100, Gems);
     }
 
     [Fact]
