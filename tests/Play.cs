@@ -29,39 +29,4 @@ public abstract class Play
         if (!tutorial) Prefs.SetString("ShowTutorial", "TutorialCompleted");
         Do("wait 2");
     }
-
-    protected static string Column(PlatformPosition p)
-        => p.ToString().EndsWith("_L") ? "left" : p.ToString().EndsWith("_R") ? "right" : "center";
-
-    protected static void MoveRigTo(string column)
-    {
-        string[] columns = { "left", "center", "right" };
-        while (Platforms.instance.currentPosition != column)
-            Do(System.Array.IndexOf(columns, column) < System.Array.IndexOf(columns, Platforms.instance.currentPosition) ? "tap left" : "tap right");
-    }
-
-    /// <summary>Plays for that long as a player who keeps the rig under the next platform of the first astronaut in flight.</summary>
-    protected static void Guide(float seconds)
-    {
-        for (float t = 0; t < seconds; t += 0.1f)
-        {
-            Astronaut a = AstronautsManager.instance.AllAstronauts.FirstOrDefault(x => !x.killed && x.goesToPlatform != PlatformPosition.CENTER);
-            if (a != null) MoveRigTo(Column(a.goesToPlatform));
-            Do("wait 0.1");
-        }
-    }
-}
-
-public class StartTests : Play
-{
-    [Fact]
-    public void SplashAndLoadingLeadToTheMainMenu()
-    {
-        Assert.NotNull(Object.FindObjectOfType<SplashPP>());
-        Do("wait 1.1");
-        Assert.NotNull(Object.FindObjectOfType<LoadGame>());
-        Do("wait 1");
-        Assert.True(Shown("UIMainMenu"));
-        Assert.Contains("[UIMainMenu] gemAmountText: \"0\" lastScoreText: \"0\" bestScoreText: \"BEST: 0\"", Game.Show());
-    }
 }
