@@ -114,7 +114,7 @@ namespace UnityEngine
                 if (mb.live && mb.started && !mb.destroyed) Send(mb, "Update");
             RunInvokes();
             foreach (Coroutine c in coroutines.ToList())
-                if (!(c.waitingFor is WaitForEndOfFrame) && coroutines.Contains(c) && (c.waitLeft -= Time.deltaTime) <= 0) Step(c);
+                if (!(c.waitingFor is WaitForEndOfFrame) && c.frame < Time.frameCount && coroutines.Contains(c) && (c.waitLeft -= Time.deltaTime) <= 0) Step(c);
             DG.Tweening.DOTween.Step(Time.deltaTime);
             Physics2D.Contacts(contacts);
             foreach (Coroutine c in coroutines.ToList())
@@ -358,6 +358,7 @@ namespace UnityEngine
             }
             if (!more) { coroutines.Remove(c); return; }
             c.waitingFor = c.routine.Current;
+            c.frame = Time.frameCount;
             c.waitLeft = c.waitingFor is WaitForSeconds w ? w.seconds : 0;
         }
 

@@ -121,6 +121,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal object waitingFor;
         internal float waitLeft;
+        internal int frame;
     }
 
     public class YieldInstruction { }
