@@ -1,19 +1,22 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Starts the game as the start does, in a fresh data folder, and plays it through the start's commands.</summary>
-public abstract class Play
+public abstract class Play : System.IDisposable
 {
+    readonly string data;
+
     protected Play()
     {
-        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
         Engine.Output = System.IO.TextWriter.Null;
         Game.Boot(data);
         Random.InitState(1);
     }
+
+    public void Dispose() => System.IO.Directory.Delete(data, true);
 
     protected static void Do(params string[] commands)
     {
