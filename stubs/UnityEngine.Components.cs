@@ -135,7 +135,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { RGB24, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     public class RenderTexture : Object
     {

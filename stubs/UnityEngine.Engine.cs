@@ -375,26 +375,22 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
 
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = timeSinceLevelLoad = 0; frameCount = 0; timeScale = 1; }
+        internal static void Reset() { deltaTime = time = timeSinceLevelLoad = 0; frameCount = 0; timeScale = 1; }
         internal static void Advance(float dt)
         {
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
             timeSinceLevelLoad += deltaTime;
             frameCount++;
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     /// <summary>Input fed by the start or a test: a key press or a tap lasts one frame.</summary>
     public static class Input
@@ -467,14 +463,9 @@ namespace UnityEngine
         }
         public static void Save() => System.IO.File.WriteAllText(File, System.Text.Json.JsonSerializer.Serialize(values));
 
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
-        public static void DeleteAll() { values.Clear(); Save(); }
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && int.TryParse(v, out int i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetInt(string key, int value) { values[key] = value.ToString(); Save(); }
-        public static void SetFloat(string key, float value) { values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); Save(); }
         public static void SetString(string key, string value) { values[key] = value; Save(); }
     }
 }
