@@ -17,11 +17,11 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum Ease { Unset, Linear, InBack, OutQuad, InOutSine }
+    public enum Ease { Unset, Linear, InBack, OutQuad }
     public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum PathMode { Full3D }
+    public enum RotateMode { WorldAxisAdd }
+    public enum LoopType { Restart, Yoyo }
 
     public class TweenParams
     {
@@ -113,7 +113,6 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InBack: return t * t * (2.70158f * t - 1.70158f);
-                case Ease.InOutSine: return -0.5f * (System.MathF.Cos(System.MathF.PI * t) - 1);
                 default: return -t * (t - 2); // OutQuad, also for Unset
             }
         }
@@ -323,32 +322,17 @@ namespace DG.Tweening
             return t;
         }
 
-        // Fast turns to the euler angles by the shortest way round each axis; FastBeyond360 turns
-        // by the plain difference; WorldAxisAdd and LocalAxisAdd add endValue over the duration.
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        // Adds endValue to the rotation over the duration (the game only asks for RotateMode.WorldAxisAdd).
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode)
         {
             Tweener t = null;
             t = DOTween.Add(target, () =>
             {
                 Quaternion startRotation = target.rotation;
-                Vector3 start = target.eulerAngles;
                 t.length = endValue.magnitude;
-                if (mode == RotateMode.WorldAxisAdd) return p => target.rotation = Quaternion.Euler(endValue * p) * startRotation;
-                if (mode == RotateMode.LocalAxisAdd) return p => target.rotation = startRotation * Quaternion.Euler(endValue * p);
-                Vector3 by = endValue - start;
-                if (mode == RotateMode.Fast) by = new Vector3(Shortest(by.x), Shortest(by.y), Shortest(by.z));
-                t.length = by.magnitude;
-                return p => target.eulerAngles = start + by * p;
+                return p => target.rotation = Quaternion.Euler(endValue * p) * startRotation;
             }, duration);
             return t;
-        }
-
-        static float Shortest(float angle)
-        {
-            angle %= 360;
-            if (angle > 180) angle -= 360;
-            if (angle < -180) angle += 360;
-            return angle;
         }
 
         // Swings the scale around its start by punch, vibrato times, the backward swings scaled by
