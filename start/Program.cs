@@ -69,7 +69,7 @@ public static class Game
     public static string Show()
     {
         var sb = new StringBuilder($"-- {Time.time:0.0}s{(Time.timeScale != 1 ? $" (time x{Time.timeScale:0.##})" : "")}\n");
-        if (UIController.instance == null) return sb.Append(string.Join(", ", Object.FindObjectOfType<SplashPP>() ? "splash" : "loading")).ToString();
+        if (UIController.instance == null) return sb.Append(Object.FindObjectOfType<SplashPP>() ? "splash" : "loading").ToString();
         foreach (Transform canvas in UIController.instance.transform)
         {
             if (!canvas.gameObject.activeSelf) continue;
