@@ -28,9 +28,12 @@ public class GameController : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The balance never goes below zero: a video unlock that pays more than it holds leaves none.
+    /// </summary>
     public void AddGems(int amount)
     {
-        Prefs.AddInt(Prefs.GEMS, amount);
+        Prefs.SetInt(Prefs.GEMS, Mathf.Max(0, GetCurrentGemAmount() + amount));
         OnGemAmountChanged?.Invoke(GetCurrentGemAmount());
     }
 
@@ -53,7 +56,6 @@ public class GameController : MonoBehaviour
     public void StartGame()
     {
         isGameStarted = true;
-        GameplayManager.instance.GameOver = false;
         // The docks come with the theme, instantiated at run time.
         FindObjectOfType<Docks>().IntroAnimation();
         TutorialManager.instance.StartTutorial();
@@ -68,8 +70,6 @@ public class GameController : MonoBehaviour
         AstronautSpawner.instance.Reset();
         uiGameplay.ResetNewGame();
         GameplayManager.instance.GameOver = false;
-        GameplayManager.instance.GemsInGameplay = 0;
-        GameplayManager.instance.VipProgress = 0;
         GameplayManager.instance.HideVipEffect();
         GameplayManager.instance.GameTimeScale = 1f;
         Time.timeScale = 1f;
@@ -93,8 +93,6 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void AstronautLost()
     {
-        if (!isGameStarted)
-            return;
         isGameStarted = false;
         AstronautsManager.instance.DestroyAllAstronats();
         if (GameplayManager.instance.isVipEnabled)

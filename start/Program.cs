@@ -65,7 +65,7 @@ public static class Game
 
     static string[] Methods(Button b) => Enumerable.Range(0, b.onClick.GetPersistentEventCount()).Select(b.onClick.GetPersistentMethodName).ToArray();
 
-    /// <summary>The screen: each active canvas with its texts and buttons, the rig's column and the astronauts on stage.</summary>
+    /// <summary>The screen: each active canvas with its texts and buttons, the rig's column, the gem popups and the astronauts on stage.</summary>
     public static string Show()
     {
         var sb = new StringBuilder($"-- {Time.time:0.0}s{(Time.timeScale != 1 ? $" (time x{Time.timeScale:0.##})" : "")}\n");
@@ -80,6 +80,7 @@ public static class Game
             sb.Append('\n');
         }
         if (Platforms.instance != null && GameController.instance.isGameStarted) sb.Append("rig: " + Platforms.instance.currentPosition + "\n");
+        foreach (Text popup in GameplayManager.instance.GetComponentsInChildren<Text>()) sb.Append("popup " + popup.text + "\n");
         foreach (Astronaut a in AstronautsManager.instance.AllAstronauts)
             sb.Append($"astronaut {a.AstronautType}{(a.isVIP ? " VIP" : "")} at {a.transform.position} to {a.goesToPlatform}{(a.killed ? " lost" : "")}\n");
         return sb.ToString().TrimEnd();

@@ -12,7 +12,7 @@ public static class Scenes
     public static readonly string[] Types = { "regulars", "jetman", "carnivore", "skully", "houston", "engineer", "general", "alien",
         "tuft", "slomo", "sleepy", "robot", "kids", "clown", "fastro", "laika", "teleport" };
     static readonly Dictionary<string, int> Costs = new Dictionary<string, int> {
-        { "carnivore", 100 }, { "engineer", 100 }, { "sleepy", 100 }, { "robot", 100 }, { "slomo", 100 }, { "laika", 100 },
+        { "carnivore", 100 }, { "engineer", 0 }, { "sleepy", 100 }, { "robot", 100 }, { "slomo", 100 }, { "laika", 100 },
         { "houston", 300 }, { "general", 300 }, { "alien", 300 }, { "clown", 300 }, { "tuft", 300 },
         { "skully", 600 }, { "kids", 600 }, { "fastro", 600 }, { "teleport", 600 } };
     static readonly string[] Canvases = { "UIMainMenu", "UIGameplay", "UITutorial", "UIPause", "UIRevive", "UIGameOver", "UIXXXToGo",
@@ -169,8 +169,9 @@ public static class Scenes
 
     static GemPoints Points(Transform parent, string name)
     {
-        GemPoints points = Child(name, parent, true, typeof(Animator), typeof(GemPoints)).GetComponent<GemPoints>();
-        points.label = Ui("Label", points.transform, typeof(Text)).GetComponent<Text>();
+        GemPoints points = Child(name, parent, true, typeof(GemPoints)).GetComponent<GemPoints>();
+        points.label = Ui("Label", points.transform, typeof(Text), typeof(Animator)).GetComponent<Text>();
+        points.label.gameObject.SetActive(false);
         return points;
     }
 
@@ -218,7 +219,12 @@ public static class Scenes
             ((AstronautSkully)astronaut).SlowMotionEndSound = Clip("slowmotion_end");
         }
         if (type == "teleport") prefab.AddComponent<ChangeOpacity>();
-        if (type == "fastro") prefab.AddComponent<CurveSpeedMove>().AllRotateEnd = 1;
+        if (type == "fastro")
+        {
+            CurveSpeedMove curve = prefab.AddComponent<CurveSpeedMove>();
+            curve.AllRotateEnd = 1;
+            curve.SpeedCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 0.3f), new Keyframe(1, 1));
+        }
         if (type == "laika") prefab.AddComponent<AstronautLaika>();
         return prefab;
     }
@@ -241,9 +247,10 @@ public static class Scenes
                 // Sits on its first platform, jumps from the rig's column to the far side, sits again, then docks.
                 PathWay alien = Pathway(parent, right);
                 Segment(alien, right, Spot(UL), UL, Dock(false), new Vector3(-4.5f, 2.5f), Spot(UL));
-                Segment(alien, right, Spot(UR), UR, Spot(UL), new Vector3(0, 4), Spot(UR));
-                Segment(alien, right, Spot(UR), UR, Spot(UC), new Vector3(1.25f, 3), Spot(UR));
-                Segment(alien, right, Spot(UR), UR, Spot(UR), new Vector3(2.5f, 3.5f), Spot(UR));
+                // Segment N jumps from the rig's column N (left, center, right), so a mirrored pathway takes them in reverse.
+                var jumps = new[] { (UL, new Vector3(0, 4)), (UC, new Vector3(1.25f, 3)), (UR, new Vector3(2.5f, 3.5f)) };
+                foreach (var (from, top) in right ? jumps : jumps.Reverse())
+                    Segment(alien, right, Spot(UR), UR, Spot(from), top, Spot(UR));
                 Segment(alien, right, null, PlatformPosition.CENTER, Spot(UR), new Vector3(4.5f, 2.5f), Dock(true));
                 continue;
             }
@@ -358,6 +365,8 @@ public static class Scenes
             GiftIcon icon = Ui("GiftIcon", over.bonusGift.transform, typeof(Image)).AddComponent<GiftIcon>();
             icon.button = over.bonusGift.GetComponent<Button>();
             icon.icon = icon.GetComponent<Image>();
+            icon.enabledSprite = new Sprite { name = "enabledSprite" };
+            icon.disabledSprite = new Sprite { name = "disabledSprite" };
         }
         if (ui is UIGiftReward reward)
         {

@@ -31,6 +31,7 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keep = true;
         }
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Clone(original, t => t.SetParent(parent, false));
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T copy = Engine.Clone(original, t => { t.position = position; t.rotation = rotation; });

@@ -1,7 +1,8 @@
 // Stand-in for the iTween animation library: Hash builds the argument table and RotateBy adds a
 // component that turns the object's transform by "amount" (whole turns per axis) over "time" seconds,
-// after "delay" seconds, on scaled time; "looptype" "loop" repeats it forever. Keys are matched
-// without regard to case; the easing is always linear. iTweenPath only holds a path's nodes.
+// after "delay" seconds, on scaled time; "looptype" "loop" repeats it forever. A new RotateBy ends
+// the one running on the same object. Keys are matched without regard to case; the easing is always
+// linear. iTweenPath only holds a path's nodes.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -26,6 +27,7 @@ public class iTween : MonoBehaviour
         float seconds = time != null ? System.Convert.ToSingle(time) : 1f;
         float wait = delay != null ? System.Convert.ToSingle(delay) : 0f;
         bool loop = string.Equals(Get(args, "looptype") as string, "loop", System.StringComparison.OrdinalIgnoreCase);
+        foreach (iTween running in target.GetComponents<iTween>()) Destroy(running);
         if (seconds <= 0 && wait <= 0)
         {
             target.transform.Rotate(turns * 360);

@@ -138,29 +138,25 @@ public class GameplayTests : Play
     }
 
     [Fact]
-    public void TheAlienRidesTheRigAndJumpsOnByItsColumnOnEachOfItsPathways()
+    public void TheAlienRidesTheRigAndJumpsOnFromItsColumnOnEachOfItsPathways()
     {
         StartRun("alien");
-        Astronaut alien = SpawnByName("alien", 0);
-        Move("left");
-        WaitFor(() => alien.isOnPlatform);
-        float x = alien.transform.position.x;
-        Move("right");
-        Assert.Equal(x + 5, alien.transform.position.x, 3);
-        WaitFor(() => !alien.isOnPlatform);
-        Assert.Equal(3, alien.PathNr);
-        Assert.Equal(PlatformPosition.PLATFORM_U_R, alien.goesToPlatform);
-        for (int path = 1; path < GamePathManager.instance.AstronautAllPathWays("alien").Count; path++)
+        for (int path = 0; path < GamePathManager.instance.AstronautAllPathWays("alien").Count; path++)
         {
-            Astronaut next = SpawnByName("alien", path);
-            CatchUntil(() => next.isOnPlatform);
-            CatchUntil(() => !next.isOnPlatform);
-            Assert.Equal(next.isMovingRight ? PlatformPosition.PLATFORM_U_R : PlatformPosition.PLATFORM_U_L, next.goesToPlatform);
+            Astronaut alien = SpawnByName("alien", path);
+            CatchUntil(() => alien.isOnPlatform);
+            float x = alien.transform.position.x;
+            Move(alien.isMovingRight ? "right" : "left");
+            Assert.Equal(x + (alien.isMovingRight ? 5 : -5), alien.transform.position.x, 3);
+            WaitFor(() => !alien.isOnPlatform);
+            Assert.Equal(alien.isMovingRight ? 3 : 1, alien.PathNr);
+            Assert.Equal(Platforms.instance.transform.position.x, alien.pathS.Path.nodes[0].x, 3);
+            Assert.Equal(alien.isMovingRight ? PlatformPosition.PLATFORM_U_R : PlatformPosition.PLATFORM_U_L, alien.goesToPlatform);
         }
     }
 
     [Fact]
-    public void TheTuftStopsToSpinOnEachOfItsPathwaysBeforeItsNextPath()
+    public void TheTuftStopsToSpinOnEachOfItsPathwaysUntilItsNextPath()
     {
         StartRun("tuft");
         for (int path = 0; path < GamePathManager.instance.AstronautAllPathWays("tuft").Count; path++)
@@ -171,6 +167,10 @@ public class GameplayTests : Play
             CatchUntil(() => tuft.PathNr == 1);
             Assert.InRange(Time.time - spin, 2, 2.7);
             Assert.Equal(PlatformPosition.PLATFORM_U_C, tuft.goesToPlatform);
+            Do("wait 0.1");
+            float z = tuft.transform.rotation.eulerAngles.z;
+            Do("wait 0.2");
+            Assert.Equal(z, tuft.transform.rotation.eulerAngles.z, 3);
         }
     }
 

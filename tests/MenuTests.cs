@@ -195,6 +195,7 @@ public class MenuTests : Play
         string vip = Prefs.GetString("CurrentVIP");
         Assert.Equal(100, AstronautsData.instance.GetAstronautByName(vip).unlockCost);
         Assert.True(Prefs.IsAstronautUnlocked(vip));
+        Assert.Equal(0, Gems);
     }
 
     [Fact]
