@@ -1,6 +1,6 @@
 // Stand-ins for the small outside libraries the scripts call: the anti-cheat preferences
 // (ObscuredPrefs over PlayerPrefs), Unity's social API with a Google Play Games sign-in stand-in that
-// keeps achievements and best scores, a GameAnalytics event list, Everyplay pages, ELAN local
+// keeps achievements and best scores, a GameAnalytics that drops its events, Everyplay pages, ELAN local
 // notifications, the Android extras (alert, toast) and the Android Java bridge used to share a
 // screenshot. Whatever the player would see goes through Engine.Tell.
 using System.Collections.Generic;
@@ -166,10 +166,8 @@ namespace GameAnalyticsSDK
 {
     public static class GameAnalytics
     {
-        public static List<string> Events = new List<string>();
-        internal static void Reset() => Events.Clear();
-
-        public static void NewDesignEvent(string eventName) => Events.Add(eventName);
+        // Events go nowhere: there is no analytics service here.
+        public static void NewDesignEvent(string eventName) { }
     }
 }
 

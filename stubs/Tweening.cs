@@ -17,7 +17,7 @@ namespace DG.Tweening
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T pNewValue);
 
-    public enum Ease { Unset, Linear, InBack, OutQuad }
+    public enum Ease { Unset, Linear, InBack }
     public enum PathType { Linear, CatmullRom }
     public enum PathMode { Full3D }
     public enum RotateMode { WorldAxisAdd }
@@ -25,10 +25,8 @@ namespace DG.Tweening
 
     public class TweenParams
     {
-        internal Ease ease = Ease.Unset;
         internal AnimationCurve curve;
 
-        public TweenParams SetEase(Ease ease) { this.ease = ease; curve = null; return this; }
         public TweenParams SetEase(AnimationCurve curve) { this.curve = curve; return this; }
     }
 
@@ -113,7 +111,7 @@ namespace DG.Tweening
             {
                 case Ease.Linear: return t;
                 case Ease.InBack: return t * t * (2.70158f * t - 1.70158f);
-                default: return -t * (t - 2); // OutQuad, also for Unset
+                default: return -t * (t - 2); // Unset: DOTween's default, an out-quad
             }
         }
     }
@@ -209,11 +207,7 @@ namespace DG.Tweening
 
         public static T SetAs<T>(this T t, TweenParams p) where T : Tween
         {
-            if (t != null && p != null)
-            {
-                if (p.curve != null) t.curve = p.curve;
-                else if (p.ease != Ease.Unset) t.SetEase(p.ease);
-            }
+            if (t != null && p?.curve != null) t.curve = p.curve;
             return t;
         }
 

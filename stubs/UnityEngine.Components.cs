@@ -49,7 +49,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Behaviour
     {
-        public Sprite sprite;
         public Color color = Color.white;
         public Vector2 size = Vector2.one;
         public Bounds bounds

@@ -49,7 +49,6 @@ namespace UnityEngine
             DG.Tweening.DOTween.Clear();
             Social.Reset();
             GooglePlayGames.PlayGamesPlatform.Reset();
-            GameAnalyticsSDK.GameAnalytics.Reset();
             ELANManager.Reset();
             AdNetwork.Reset();
             AppStore.Reset();

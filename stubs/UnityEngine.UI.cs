@@ -10,11 +10,9 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
         public int GetPersistentEventCount() => listeners.Count;
         public string GetPersistentMethodName(int index) => listeners[index].Method.Name;
-        public Object GetPersistentTarget(int index) => listeners[index].Target as Object;
     }
 }
 
@@ -22,7 +20,6 @@ namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
     {
-        public Color color = Color.white;
         Material ownMaterial;
         public Material material { get => ownMaterial ?? (ownMaterial = new Material()); set => ownMaterial = value; }
         public RectTransform rectTransform => transform as RectTransform;

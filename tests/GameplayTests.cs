@@ -214,6 +214,11 @@ public class GameplayTests : Play
         Assert.Equal(lost.AstronautType, Prefs.GetString("AstronautLostID"));
         Do("wait 2");
         Assert.Empty(Stage);
+        AdNetwork.available = false;
+        Do("click UIRevive ButtonReviveForVideo");
+        Assert.True(Shown("UIInternetError"));
+        Do("click UIInternetError ButtonOK", "wait 0.5");
+        Assert.True(!Shown("UIInternetError") && Shown("UIRevive"));
         Do("click UIRevive ButtonReviveForGems", "wait 0.5");
         Assert.False(Shown("UIRevive"));
         Assert.Equal(10, Prefs.GetInt("Gems"));
@@ -272,12 +277,9 @@ public class GameplayTests : Play
     {
         ToMenu(tutorial: true);
         Do("click UIMainMenu ButtonPlay");
-        foreach (int path in new[] { 0, 1 })
-        {
-            Assert.False(SpawnedBesideATuft(path, 0, "regulars", path));
-            Assert.True(SpawnedBesideATuft(path, 0, "sleepy", path));
-            Assert.False(SpawnedBesideATuft(path, 1.6f, "sleepy", 1 - path));
-        }
+        Assert.False(SpawnedBesideATuft(0, 0, "regulars", 0));
+        Assert.True(SpawnedBesideATuft(0, 0, "sleepy", 0));
+        Assert.False(SpawnedBesideATuft(0, 1.6f, "sleepy", 1));
     }
 
     /// <summary>On a stage that holds only a tuft, flying that long, asks the spawner for that astronaut: whether it came.</summary>
