@@ -461,6 +461,8 @@ public class Astronaut : MonoBehaviour
 			GameplayManager.instance.GameTimeScale = 1;
 		}
 		FadeoutLoopedSound();
+		// The object goes now, which cancels the delayed stop, so the looped sound stops here.
+		KillLoopedSound();
 		if (AstronautType != "regulars") AstronautsManager.instance.Specials.Remove(this);
 		if (isVIP && VIPRedLight) Destroy(VIPRedLight);
         foreach (ParticleSystem p in SpecialParticles) Destroy(p.gameObject);

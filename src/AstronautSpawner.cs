@@ -497,23 +497,21 @@ public class AstronautSpawner : MonoBehaviour
             if (SeriesMode || sameAstr)
             {
 
-                invokeAstrName = astronautName;
-                invokePathNr = ActualPathNr;
+                delayedSpawns.Enqueue(new KeyValuePair<string, int>(astronautName, ActualPathNr));
                 this.Invoke("SpawnDelayed", timeBacket);
             }
         }
     }
 
     /// <summary>
-    /// Only one pending retry is held. A newer retry overwrites these values before an older one
-    /// fires.
+    /// Every retry waits the same delay, so each one fires in the order it was queued.
     /// </summary>
-    int invokePathNr;
-    string invokeAstrName;
+    Queue<KeyValuePair<string, int>> delayedSpawns = new Queue<KeyValuePair<string, int>>();
 
     void SpawnDelayed()
     {
-        SpawnAstronaut(invokeAstrName, invokePathNr);
+        KeyValuePair<string, int> retry = delayedSpawns.Dequeue();
+        SpawnAstronaut(retry.Key, retry.Value);
     }
 
     public void SpawnKid1()
@@ -556,12 +554,13 @@ public class AstronautSpawner : MonoBehaviour
         bool direction = GamePathManager.instance.AstronautAllPathWays(name)[PathNr].isMovingRight;
         spawnedAstronaut.SetMoveDirection(direction);
 
-        if (createVIP)
+        // The VIP flag is used up by the spawn of the chosen VIP only, so a series or other named
+        // spawn in between leaves it pending.
+        if (createVIP && name == Prefs.GetString("CurrentVIP"))
         {
             spawnedAstronaut.isVIP = true;
+            createVIP = false;
         }
-        // The VIP flag is used up by exactly one spawn.
-        createVIP = false;
 
         if (name == "kids")
         {

@@ -29,7 +29,7 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// The balance never goes below zero: a video unlock that pays more than it holds leaves none.
+    /// The balance never goes below zero.
     /// </summary>
     public void AddGems(int amount)
     {

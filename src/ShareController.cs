@@ -77,6 +77,8 @@ public class ShareController : MonoBehaviour {
 		croppedScreenshot.Apply();
 		
 		imgBytes = croppedScreenshot.EncodeToPNG();
+		Destroy(screenshot);
+		Destroy(croppedScreenshot);
 		// The file name comes from the time to the second, so two shares within one second write
 		// the same file.
 		string destination = Path.Combine(Application.persistentDataPath,System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss")+ ".png");
@@ -93,7 +95,7 @@ public class ShareController : MonoBehaviour {
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), textForSharing);
 			intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), subjectTitle);
-			intentObject.Call<AndroidJavaObject>("setType", "image/jpeg"); //Set type to image and jpeg
+			intentObject.Call<AndroidJavaObject>("setType", "image/png"); //Set type to image and png
 			
 			AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

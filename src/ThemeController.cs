@@ -129,7 +129,7 @@ public class ThemeController : MonoBehaviour {
 
 	public void RandomizeThemeTemp () {
 		int rndTheme = Random.Range (0, themes.Count);
-		SetTheme (themes [rndTheme]);
+		SetThemeTemp (themes [rndTheme]);
 		currentTheme = themes [rndTheme];
 	}
 

@@ -10,6 +10,8 @@ public class UIController : MonoBehaviour {
 	public static UIController instance;
 
 	Dictionary <string, GameObject> uiCanvases;
+	// The hide that is still waiting for each canvas's outro, so showing it again can stop it.
+	Dictionary <string, IEnumerator> pendingHides = new Dictionary<string, IEnumerator> ();
 	
 	void Awake () {
 		if(instance == null){
@@ -55,10 +57,14 @@ public class UIController : MonoBehaviour {
 			Debug.Log ("THE KEY: " + name + " DOES NOT EXIST! CORRECT THE NAME OF THE CANVAS");
 			return;
 		}
-		//check if canvas is active -> if so return!
-		if (uiCanvases[name].activeSelf) {
+		//check if canvas is active and not hiding -> if so return!
+		bool hiding = pendingHides.ContainsKey (name);
+		if (hiding) {
+			StopCoroutine (pendingHides [name]);
+			pendingHides.Remove (name);
+		}
+		if (uiCanvases[name].activeSelf && !hiding) {
 			Debug.Log ("CANVAS ALREADY ACTIVE!");
-			StopCoroutine (DelayedHideCanvas(name));
 			return;
 		}
 		uiCanvases[name].SetActive (true);
@@ -85,7 +91,9 @@ public class UIController : MonoBehaviour {
 			Animator anim = uiCanvases[name].GetComponent<Animator>();
 			anim.ResetTrigger ("Intro");
 			anim.SetTrigger("Outro");
-			StartCoroutine(DelayedHideCanvas (name));
+			if (pendingHides.ContainsKey (name)) StopCoroutine (pendingHides [name]);
+			pendingHides [name] = DelayedHideCanvas (name);
+			StartCoroutine(pendingHides [name]);
 		} else {
 			uiCanvases[name].SetActive (false);
 		}
@@ -97,6 +105,7 @@ public class UIController : MonoBehaviour {
 		float delay = uiCanvases [name].GetComponent<Animator> ().GetCurrentAnimatorStateInfo (0).length + .025f;
 		yield return new WaitForSeconds (delay);
 		uiCanvases [name].SetActive (false);
+		pendingHides.Remove (name);
 	}
 
 	public GameObject GetCanvas (string name) {

@@ -45,6 +45,7 @@ public class UITutorial : MonoBehaviour
     public void ShowClickTutorial(string direction)
     {
         alphaTween.Kill();
+        scaleTween.Kill();
         GetComponent<CanvasGroup>().alpha = 1;
         if (direction == "left")
         {
@@ -77,6 +78,8 @@ public class UITutorial : MonoBehaviour
     {
         tutorialText.SetActive(true);
 
+        // The hand's endless loop is stopped before its handle is taken over.
+        scaleTween.Kill();
         scaleTween = RightHand.GetComponent<RectTransform>().DOScale(0.8f, 1f).SetEase(Ease.Linear);
         scaleTween.SetLoops(-1, LoopType.Yoyo);
 

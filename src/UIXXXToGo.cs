@@ -142,7 +142,8 @@ public class UIXXXToGo : MonoBehaviour
         previewAnimator.SetTrigger("Unlock");
 
         Prefs.UnlockAstronaut(selectedAstronaut.name);
-        GameController.instance.AddGems(-selectedAstronaut.unlockCost);
+        // The video covers the missing gems; the player pays the rest.
+        GameController.instance.AddGems(GetMissingGemAmount() - selectedAstronaut.unlockCost);
         selectedAstronaut.isUnlocked = true;
         AudioController.instance.PlayClip("unlock_astronaut", 1, 1);
 

@@ -217,6 +217,9 @@ public class MenuTests : Play
             Do("click UIMainMenu Button" + screen, "wait 0.5", "back", "wait 0.5");
             Assert.Equal("UIMainMenu", Screens());
         }
+        Do("click UIMainMenu ButtonOptions", "wait 0.5", "back", "click UIMainMenu ButtonOptions", "wait 0.5");
+        Assert.True(Shown("UIOptions"));
+        Do("back", "wait 0.5");
         Do("click UIMainMenu ButtonPlay", "wait 0.5", "back");
         Assert.True(Shown("UIPause") && Time.timeScale == 0);
         Do("back", "wait 0.5");
@@ -292,6 +295,10 @@ public class MenuTests : Play
         Sprite art = theme.GetGameOverArtBackground();
         Assert.True(art);
         Assert.Same(art, UIController.instance.GetCanvas("UIGameOver").GetComponent<UIGameOver>().artBGImage.sprite);
+        Transform platforms = Platforms.instance.transform;
+        theme.RandomizeThemeTemp();
+        Do("wait 0.1");
+        Assert.True(platforms && theme.backgroundParent.transform.childCount == 1);
     }
     [Fact]
     public void GiftIntervalIsClampedToTheLastAndTheCountdownRoundsMinutesUp()
