@@ -178,11 +178,12 @@ public class GameplayTests : Play
     public void AKidStartsASeriesOfThreeWhoseLastIsTheirVip()
     {
         Prefs.SetString("CurrentVIP", "robot");
-        StartRun("kids", "robot");
+        StartRun("kids");
         AstronautSpawner.instance.SpawnAstronaut("kids", 0);
         AstronautSpawner.instance.SpawnVIP();
-        WaitFor(() => Stage.Count(a => a.AstronautType == "kids") == 3);
-        Assert.Equal(new[] { false, false, true }, Stage.Where(a => a.AstronautType == "kids").Select(a => a.isKidVIP));
+        WaitFor(() => Stage.Count == 3);
+        Assert.All(Stage, a => Assert.Equal("kids", a.AstronautType));
+        Assert.Equal(new[] { false, false, true }, Stage.Select(a => a.isKidVIP));
         CatchUntil(() => Stage.Any(a => a.isVIP));
         Assert.Equal("robot", Stage.Single(a => a.isVIP).AstronautType);
     }
